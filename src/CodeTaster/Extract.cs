@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using Microsoft.VisualC;
+using Regression.Core;
 
 namespace CodeTaster
 {
@@ -320,9 +321,9 @@ namespace CodeTaster
 			}
 
 			filename = ofile.FileName;
-			fileName.Text = filename.Substring( filename.LastIndexOf("\\"));
+			fileName.Text = filename.Substring( filename.LastIndexOf(Path.DirectorySeparatorChar));
 			fileName.Text = fileName.Text.Substring(1);
-			Form1.path_name =  filename.Substring( 0, filename.LastIndexOf("\\"));;
+			Form1.path_name =  filename.Substring( 0, filename.LastIndexOf(Path.DirectorySeparatorChar));;
 			return filename;
 		}
 
