@@ -586,7 +586,8 @@ namespace CodeTaster
 				if (item.Io_Key == "input"){
 					// Width counts from either bit order, e.g. [7:0] and [0:7] both give 8.
 					int	in_port_all = Math.Abs(item.Msb-item.Lsb)+1;
-					if (item.Selected){
+					// A clock port that is also marked for use stays a clock, as the list shows it.
+					if (item.Selected && !item.Is_clock){
 						int	in_port_width_prev;
 						int	in_port_count = Math.Abs(item.Msb-item.Lsb)+1;
 						// in_port_num is the last bit of module_in used so far, starting at -1;
@@ -611,9 +612,9 @@ namespace CodeTaster
 							}
 						}
 					}
-					// A comma goes before every connection except the first, found by whether any
-					// numbered wire has been emitted yet.
-					if (in_port_width > 0 || out_port_width > 0){
+					// A comma goes before every connection except the first, found by whether
+					// port_str still ends with the opening parenthesis.
+					if (!port_str.EndsWith("(")){
 						port_str = port_str + ",";
 					}
 
@@ -651,7 +652,7 @@ namespace CodeTaster
 							code_file.WriteLine( String.Format( "	wire [{0}:0] _out_{1};",out_port_all-1,out_port_width));
 						}
 					}
-					if (in_port_width > 0 || out_port_width > 0){
+					if (!port_str.EndsWith("(")){
 						port_str = port_str + ",";
 					}
 					port_str = port_str + String.Format(".{0}(_out_{1})",item.Name,out_port_width);
