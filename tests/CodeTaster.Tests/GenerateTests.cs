@@ -49,12 +49,13 @@ namespace CodeTaster.Tests
             string design = Ui.WriteFile(Ui.TwoModules);
             Extract form = Ui.Open(design);
             Ui.DoubleClick(form, 7);
-            string text = File.ReadAllText(Generate(form, design));
+            string bench = Generate(form, design);
+            string text = File.ReadAllText(bench);
             Assert.Contains("mux mux (.sel(_in_0),.a(_in_1),.b(_in_2),.y(_out_0));", text);
             Assert.Contains("wire _in_0 = module_in[0];", text);
             Assert.Contains("module mux(sel, a, b, y, io);", text);
             Assert.DoesNotContain("module counter", text);
-            Assert.Contains("cycle 0 module_in", Simulate(Path.Combine(Path.GetDirectoryName(design), "bench.v")));
+            Assert.Contains("cycle 0 module_in", Simulate(bench));
         }
 
         [Fact]
