@@ -552,6 +552,11 @@ namespace CodeTaster
 			code_line = null;
 			port_words = null;
 
+			// Nothing is generated, and no file is made, until a file with a module has been read.
+			if (port_list.Items.Count == 0){
+				return;
+			}
+
 			sfile = new SaveFileDialog();
 			sfile.InitialDirectory = Form1.path_name;
 			sfile.Filter = "Verilog(*.v)|*.v";
@@ -562,7 +567,8 @@ namespace CodeTaster
 			}
 
 			code_file = new StreamWriter(sfile.FileName);
-			file2     = new StreamReader("template_1.ct");
+			// The templates are read from beside the program, whatever the working folder is.
+			file2     = new StreamReader(Path.Combine(Path.GetDirectoryName(typeof(Extract).Assembly.Location), "template_1.ct"));
 			while (true){
 				code_line = file2.ReadLine();
 				if (code_line == null){
@@ -665,7 +671,7 @@ namespace CodeTaster
 
 
 			file2.Close();
-			file2 = new StreamReader("template_2.ct");
+			file2 = new StreamReader(Path.Combine(Path.GetDirectoryName(typeof(Extract).Assembly.Location), "template_2.ct"));
 			while (true){
 				code_line = file2.ReadLine();
 				if (code_line == null){

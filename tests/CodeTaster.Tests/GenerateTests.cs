@@ -59,6 +59,37 @@ namespace CodeTaster.Tests
         }
 
         [Fact]
+        public void Generate_ReadsTheTemplatesBesideTheProgramFromAnyWorkingFolder()
+        {
+            string design = Ui.WriteFile(Ui.TwoModules);
+            Extract form = Ui.Open(design);
+            Ui.DoubleClick(form, 7);
+            string folder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Path.GetDirectoryName(design);
+            try
+            {
+                Assert.Contains("cycle 0 module_in", Simulate(Generate(form, design)));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = folder;
+            }
+        }
+
+        [Fact]
+        public void Generate_WithNoFileLoadedWritesNothing()
+        {
+            string bench = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".v");
+            using (Extract form = Ui.Open(null))
+            using (Ui.AnswerDialog(bench))
+            {
+                Ui.Press(form, "button1");
+                Assert.False(form.IsDisposed);
+                Assert.False(File.Exists(bench));
+            }
+        }
+
+        [Fact]
         public void Generate_CancelWritesNothing()
         {
             string design = Ui.WriteFile(Ui.TwoModules);

@@ -54,9 +54,9 @@ namespace CodeTaster.Tests
         /// Answers the next open or save dialog: types path into its file name box and presses
         /// Open or Save, or presses Cancel when path is null.
         /// </summary>
-        public static void AnswerDialog(string path)
+        public static Timer AnswerDialog(string path)
         {
-            When(form => !(form is Extract), form =>
+            return When(form => !(form is Extract), form =>
             {
                 if (path == null)
                 {
@@ -68,8 +68,8 @@ namespace CodeTaster.Tests
             });
         }
 
-        /// <summary>Runs act once on the first visible form that matches, from a timer.</summary>
-        public static void When(Func<Form, bool> match, Action<Form> act)
+        /// <summary>Runs act once on the first visible form that matches, from a timer; disposing the timer gives up.</summary>
+        public static Timer When(Func<Form, bool> match, Action<Form> act)
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
@@ -91,6 +91,7 @@ namespace CodeTaster.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         static IEnumerable<Control> Controls(Control parent)
