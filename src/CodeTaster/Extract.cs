@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
+using System.Text.RegularExpressions;
 using Microsoft.VisualC;
 using Regression.Core;
 
@@ -345,6 +346,9 @@ namespace CodeTaster
 			file = new StreamReader(file_name);
 			while ((s = file.ReadLine()) != null){
 				s = s.Replace('\t',' ');
+				// Spaces inside brackets are dropped, so a range such as [8 - 1:0] keeps one
+				// token for each bound.
+				s = Regex.Replace(s, @"\[[^\]]*\]", m => m.Value.Replace(" ", ""));
 				s = s.Replace(',',' ');
 				s = s.Replace('(',' ');
 				s = s.Replace(')',' ');
@@ -589,6 +593,10 @@ namespace CodeTaster
 			port_str = String.Format("\t{0} {0} (",port_list.Items[0].Module_Name);
 			foreach (portItem item in port_list.Items)
 			{
+				// Only the ports of the module under test are connected.
+				if (item.Module_Name != port_list.Items[0].Module_Name){
+					continue;
+				}
 				if (item.Io_Key == "input"){
 					// Width counts from either bit order, e.g. [7:0] and [0:7] both give 8.
 					int	in_port_all = Math.Abs(item.Msb-item.Lsb)+1;
@@ -826,14 +834,15 @@ namespace CodeTaster
 		{
 			portItem item = null;
 			int select = last_selected;
+			int msb, lsb;
 			if (select < 0) return;
+			// msb or lsb text that is not a whole number leaves the port as it was.
+			if (!int.TryParse(msbBox.Text, out msb) || !int.TryParse(lsbBox.Text, out lsb)) return;
 			item = port_list.Items[select];
 			item.Selected = useBox.Checked;
 			item.Is_clock = clockBox.Checked;
-			// int.Parse throws on text that is not an integer, and the item is left partly changed
-			// because Selected and Is_clock are already set.
-			item.Msb = int.Parse(msbBox.Text);
-			item.Lsb = int.Parse(lsbBox.Text);
+			item.Msb = msb;
+			item.Lsb = lsb;
 			disp_list();
 
 		}

@@ -105,6 +105,10 @@ namespace CodeTaster.Tests
                 Ui.Get<TextBox>(form, "lsbBox").Text = "2";
                 Ui.Press(form, "modifyButton");
                 Assert.Equal("use => output [7:2] q ", Ui.Rows(form)[4]);
+                Ui.Get<TextBox>(form, "msbBox").Text = "x";
+                clock.Checked = true;
+                Ui.Press(form, "modifyButton");
+                Assert.Equal("use => output [7:2] q ", Ui.Rows(form)[4]);
             }
         }
 

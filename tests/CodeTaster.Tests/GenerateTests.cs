@@ -59,6 +59,15 @@ namespace CodeTaster.Tests
         }
 
         [Fact]
+        public void Generate_WithNoModuleChosenConnectsOnlyTheFirstModule()
+        {
+            string design = Ui.WriteFile(Ui.TwoModules);
+            string bench = Generate(Ui.Open(design), design);
+            Assert.Contains("counter counter (.clk(clock),.rst(_in_0),.en(_in_1),.q(_out_0),.carry(_out_1));", File.ReadAllText(bench));
+            Simulate(bench);
+        }
+
+        [Fact]
         public void Generate_ReadsTheTemplatesBesideTheProgramFromAnyWorkingFolder()
         {
             string design = Ui.WriteFile(Ui.TwoModules);

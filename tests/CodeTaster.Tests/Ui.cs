@@ -34,7 +34,7 @@ namespace CodeTaster.Tests
             "\n" +
             "module mux(sel, a, b, y, io);\n" +
             "\tinput sel;\n" +
-            "\tinput [8-1:0] a, b;\n" +
+            "\tinput [8 - 1:0] a, b;\n" +
             "\toutput [7:0] y;\n" +
             "\tinout io;\n" +
             "\tassign y = sel ? b : a;\n" +
