@@ -572,7 +572,8 @@ namespace CodeTaster
 
 			code_file = new StreamWriter(sfile.FileName);
 			// The templates are read from beside the program, whatever the working folder is.
-			file2     = new StreamReader(Path.Combine(Path.GetDirectoryName(typeof(Extract).Assembly.Location), "template_1.ct"));
+			string template_dir = Path.GetDirectoryName(typeof(Extract).Assembly.Location);
+			file2     = new StreamReader(Path.Combine(template_dir, "template_1.ct"));
 			while (true){
 				code_line = file2.ReadLine();
 				if (code_line == null){
@@ -679,7 +680,7 @@ namespace CodeTaster
 
 
 			file2.Close();
-			file2 = new StreamReader(Path.Combine(Path.GetDirectoryName(typeof(Extract).Assembly.Location), "template_2.ct"));
+			file2 = new StreamReader(Path.Combine(template_dir, "template_2.ct"));
 			while (true){
 				code_line = file2.ReadLine();
 				if (code_line == null){
