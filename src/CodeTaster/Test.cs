@@ -8,17 +8,17 @@ namespace CodeTaster
 	{
 		public Test()
 		{
-			bool flag = false;
+			bool initialized = false;
 			// If InitializeComponent throws, the half-built form is disposed before the exception
 			// leaves the constructor.
 			try
 			{
 				this.InitializeComponent();
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -29,28 +29,22 @@ namespace CodeTaster
 		{
 			if (this.components != null)
 			{
-				IDisposable disposable = this.components;
-				if (disposable != null)
-				{
-					disposable.Dispose();
-				}
+				this.components.Dispose();
 			}
 		}
 
 		private void InitializeComponent()
 		{
 			this.components = new Container();
-			System.Drawing.Size size = new Size(300, 300);
-			this.Size = size;
+			this.Size = new Size(300, 300);
 			this.Text = "Test";
-			System.Windows.Forms.Padding padding = new System.Windows.Forms.Padding(0);
-			this.Padding = padding;
+			this.Padding = new System.Windows.Forms.Padding(0);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 		}
 
-		protected override void Dispose(bool flag)
+		protected override void Dispose(bool disposing)
 		{
-			if (flag)
+			if (disposing)
 			{
 				// The finally makes base.Dispose run even when disposing the components throws.
 				try
