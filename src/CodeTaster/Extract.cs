@@ -323,7 +323,7 @@ namespace CodeTaster
 			filename = ofile.FileName;
 			fileName.Text = filename.Substring( filename.LastIndexOf(Path.DirectorySeparatorChar));
 			fileName.Text = fileName.Text.Substring(1);
-			Form1.path_name =  filename.Substring( 0, filename.LastIndexOf(Path.DirectorySeparatorChar));;
+			Form1.path_name =  filename.Substring( 0, filename.LastIndexOf(Path.DirectorySeparatorChar));
 			return filename;
 		}
 
@@ -816,12 +816,11 @@ namespace CodeTaster
 
 		private void redoButton_Click(object sender, System.EventArgs e)
 		{
-			portList tmp_list = null;
 			if (file_name == ""){
 				return;
 			}
-			// redo refills port_list in place, so it is not reassigned here.
-			tmp_list = redo();
+			// redo refills port_list in place, so its result is not needed here.
+			redo();
 			disp_list();
 		}
 
