@@ -536,8 +536,8 @@ namespace CodeTaster
 		{
 			StreamWriter code_file = null;
 			string code_line = null;
-			int in_port_num, in_port_width;
-			int out_port_num, out_port_width;
+			int in_port_last_bit, in_port_index;
+			int out_port_last_bit, out_port_index;
 			string port_str;
 			string[] port_words;
 
@@ -584,10 +584,10 @@ namespace CodeTaster
 			code_file.WriteLine("// ============================");
 			code_file.WriteLine("// test module definition start");
 
-			in_port_num = -1;
-			out_port_num = -1;
-			in_port_width = 0;
-			out_port_width = 0;
+			in_port_last_bit = -1;
+			out_port_last_bit = -1;
+			in_port_index = 0;
+			out_port_index = 0;
 			// Items[0] is taken as the module under test; this assumes the first entry is a module
 			// header, which redo always adds first when the file declares a module.
 			port_str = String.Format("\t{0} {0} (",port_list.Items[0].Module_Name);
@@ -602,27 +602,27 @@ namespace CodeTaster
 					int	in_port_all = Math.Abs(item.Msb-item.Lsb)+1;
 					// A clock port that is also marked for use stays a clock, as the list shows it.
 					if (item.Selected && !item.Is_clock){
-						int	in_port_width_prev;
+						int	in_port_first_bit;
 						int	in_port_count = Math.Abs(item.Msb-item.Lsb)+1;
-						// in_port_num is the last bit of module_in used so far, starting at -1;
+						// in_port_last_bit is the last bit of module_in used so far, starting at -1;
 						// for a first selected port [3:0] the slice is module_in[3:0], and a
 						// following one-bit port takes module_in[4].
-						in_port_width_prev = in_port_num + 1;
-						in_port_num = in_port_num + in_port_count;
+						in_port_first_bit = in_port_last_bit + 1;
+						in_port_last_bit = in_port_last_bit + in_port_count;
 						
 						if (in_port_count == 1){
-							code_file.WriteLine( String.Format( "	wire _in_{0} = module_in[{1}];",in_port_width, in_port_num));
+							code_file.WriteLine( String.Format( "	wire _in_{0} = module_in[{1}];",in_port_index, in_port_last_bit));
 						}else{
-							code_file.WriteLine( String.Format( "	wire [{0}:0] _in_{1} = module_in[{2}:{3}];",in_port_count-1,in_port_width,in_port_num,in_port_width_prev));
+							code_file.WriteLine( String.Format( "	wire [{0}:0] _in_{1} = module_in[{2}:{3}];",in_port_count-1,in_port_index,in_port_last_bit,in_port_first_bit));
 						}
 					}else{
 						// Clock inputs get no wire here because the instance connects them
 						// straight to "clock".
 						if (!item.Is_clock){
 							if (in_port_all == 1){
-								code_file.WriteLine( String.Format( "	wire _in_{0};",in_port_width));
+								code_file.WriteLine( String.Format( "	wire _in_{0};",in_port_index));
 							}else{
-								code_file.WriteLine( String.Format( "	wire [{0}:0] _in_{1};",in_port_all-1,in_port_width));
+								code_file.WriteLine( String.Format( "	wire [{0}:0] _in_{1};",in_port_all-1,in_port_index));
 							}
 						}
 					}
@@ -637,40 +637,40 @@ namespace CodeTaster
 					if (item.Is_clock){
 						port_str = port_str + String.Format(".{0}(clock)",item.Name);
 					}else{
-						port_str = port_str + String.Format(".{0}(_in_{1})",item.Name,in_port_width);
-						in_port_width = in_port_width + 1;
+						port_str = port_str + String.Format(".{0}(_in_{1})",item.Name,in_port_index);
+						in_port_index = in_port_index + 1;
 					}
 				}
 				if (item.Io_Key == "output"){
 					int	out_port_all = Math.Abs(item.Msb-item.Lsb)+1;
 
 					if (item.Selected){
-						int	out_port_width_prev;
+						int	out_port_first_bit;
 						int	out_port_count = Math.Abs(item.Msb-item.Lsb)+1;
-						out_port_width_prev = out_port_num + 1;
+						out_port_first_bit = out_port_last_bit + 1;
 						// Selected outputs are packed into module_out the same way inputs are
 						// packed into module_in, lowest bits first.
-						out_port_num = out_port_num + out_port_count;
+						out_port_last_bit = out_port_last_bit + out_port_count;
 						
 						if (out_port_count == 1){
-							code_file.WriteLine( String.Format( "	wire _out_{0};",out_port_width));
-							code_file.WriteLine( String.Format( "	assign module_out[{0}] = _out_{1};",out_port_num,out_port_width));
+							code_file.WriteLine( String.Format( "	wire _out_{0};",out_port_index));
+							code_file.WriteLine( String.Format( "	assign module_out[{0}] = _out_{1};",out_port_last_bit,out_port_index));
 						}else{
-							code_file.WriteLine( String.Format( "	wire [{0}:0] _out_{1};",out_port_count-1,out_port_width));
-							code_file.WriteLine( String.Format( "	assign module_out[{0}:{1}] = _out_{2};",out_port_num,out_port_width_prev,out_port_width));
+							code_file.WriteLine( String.Format( "	wire [{0}:0] _out_{1};",out_port_count-1,out_port_index));
+							code_file.WriteLine( String.Format( "	assign module_out[{0}:{1}] = _out_{2};",out_port_last_bit,out_port_first_bit,out_port_index));
 						}
 					}else{
 						if (out_port_all == 1){
-							code_file.WriteLine( String.Format( "	wire _out_{0};",out_port_width));
+							code_file.WriteLine( String.Format( "	wire _out_{0};",out_port_index));
 						}else{
-							code_file.WriteLine( String.Format( "	wire [{0}:0] _out_{1};",out_port_all-1,out_port_width));
+							code_file.WriteLine( String.Format( "	wire [{0}:0] _out_{1};",out_port_all-1,out_port_index));
 						}
 					}
 					if (!port_str.EndsWith("(")){
 						port_str = port_str + ",";
 					}
-					port_str = port_str + String.Format(".{0}(_out_{1})",item.Name,out_port_width);
-					out_port_width = out_port_width + 1;
+					port_str = port_str + String.Format(".{0}(_out_{1})",item.Name,out_port_index);
+					out_port_index = out_port_index + 1;
 				}
 			}
 			code_file.WriteLine( port_str + ");");
