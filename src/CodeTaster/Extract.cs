@@ -497,27 +497,27 @@ namespace CodeTaster
 
 		private void disp_list()
 		{
-			string flag;
+			string mark;
 			variableList.Items.Clear();
 			Form1.in_port_info.Clear();
 			Form1.out_port_info.Clear();
 			foreach (portItem item in port_list.Items){
 				if (item.Selected){
-					flag = "use =>";
+					mark = "use =>";
 				}else{
-					flag = "      ";
+					mark = "      ";
 				}
 				if (item.Is_clock){
-					flag = "clk =>";
+					mark = "clk =>";
 				}
 				if (item.Name == ""){
 					variableList.Items.Add(String.Format("module {0}",item.Module_Name));
 				}else{
 					// A range of 0:0 is shown without brackets, the same as a one-bit port.
 					if (item.Msb != 0 || item.Lsb != 0){
-						variableList.Items.Add(String.Format("{0} {1} [{2}:{3}] {4} ", flag,item.Io_Key,item.Msb,item.Lsb,item.Name));
+						variableList.Items.Add(String.Format("{0} {1} [{2}:{3}] {4} ", mark,item.Io_Key,item.Msb,item.Lsb,item.Name));
 					}else{
-						variableList.Items.Add(String.Format("{0} {1} {2} ",           flag,item.Io_Key,item.Name));
+						variableList.Items.Add(String.Format("{0} {1} {2} ",           mark,item.Io_Key,item.Name));
 					}
 					// The shared input and output lists are rebuilt from scratch on every
 					// redisplay, so they always follow port_list.
@@ -539,7 +539,7 @@ namespace CodeTaster
 			int in_port_last_bit, in_port_index;
 			int out_port_last_bit, out_port_index;
 			string port_str;
-			string[] port_words;
+			string[] file_words;
 
 			StreamReader file2 = null;
 			string file_str;
@@ -553,7 +553,7 @@ namespace CodeTaster
 			file2     = null;
 			port_str  = null;
 			code_line = null;
-			port_words = null;
+			file_words = null;
 
 			// Nothing is generated, and no file is made, until a file with a module has been read.
 			if (port_list.Items.Count == 0){
@@ -707,20 +707,20 @@ namespace CodeTaster
 				}
 				file_str = file_str.Replace('\t',' ');
 				file_str = file_str.Replace('(',' ');
-				port_words = file_str.Split(' ');
+				file_words = file_str.Split(' ');
 				comment_line = false;
-				for ( int i=0; i < port_words.Length; i++){
+				for ( int i=0; i < file_words.Length; i++){
 					
 					// Once "//" is seen, the rest of the line is ignored; the flag resets at the
 					// start of each line.
-					if (!in_comment_block && port_words[i] == "//"){
+					if (!in_comment_block && file_words[i] == "//"){
 						comment_line = true;
 						continue;
 					}
-					if (in_comment_block && port_words[i] == "*/"){
+					if (in_comment_block && file_words[i] == "*/"){
 						in_comment_block = false;
 					}
-					if (!comment_line && port_words[i] == "/*"){
+					if (!comment_line && file_words[i] == "/*"){
 						in_comment_block = true;
 					}
 					if (comment_line || in_comment_block){
@@ -729,17 +729,17 @@ namespace CodeTaster
 
 					// Lines are copied while found is set, so the line carrying endmodule is
 					// itself left out; one endmodule is written after the loop.
-					if (port_words[i] == "endmodule"){
+					if (file_words[i] == "endmodule"){
 						found = false;
 						continue;
 					}
 					if (get_module_name){
-						if (port_words[i] == port_list.Items[0].Module_Name){
+						if (file_words[i] == port_list.Items[0].Module_Name){
 							found = true;
 						}
 					}
 					get_module_name = false;
-					if (port_words[i] == "module"){
+					if (file_words[i] == "module"){
 						get_module_name = true;
 						continue;
 					}
